@@ -1,0 +1,8 @@
+/// <summary>
+/// トップメニュー
+/// </summary>
+public enum TOP_MENU
+{
+    File,
+    Edit,
+}
