@@ -1,0 +1,9 @@
+/// <summary>
+/// CARDカード
+/// </summary>
+public enum CARD
+{
+    None = 0,
+    Tree,
+    Snail
+}
