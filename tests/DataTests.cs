@@ -9,7 +9,7 @@ public class DataTests
     [Fact]
     public void UserSettingsAreClampedAndReadBackNextRun()
     {
-        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         User user = User.Instance;
 
         user.UserSpeed = 9f;
@@ -32,7 +32,7 @@ public class DataTests
     [Fact]
     public void TutorialShowsOncePerTypeAndTimmingStartResets()
     {
-        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         TutorialData tutorial = TutorialData.Instance;
 
         Assert.False(tutorial.IsTutorial(TutorialData.TUTORIAL.Story));

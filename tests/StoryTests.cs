@@ -5,7 +5,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// The game's state is static (Application.dataPath, BundlePackage, PlayerPrefs): one test at a time.
+// The game's state is static (Application.persistentDataPath, BundlePackage, PlayerPrefs): one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class StoryTests
@@ -13,12 +13,12 @@ public class StoryTests
     // What the engine does at launch, in a new data folder.
     static StoryBundle Start()
     {
-        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         BundlePackage.Init();
         return BundlePackage.storyBundle;
     }
 
-    static string SavePath => Path.Combine(Application.dataPath, "SaveData", "Story.wak");
+    static string SavePath => Path.Combine(Application.persistentDataPath, "SaveData", "Story.wak");
 
     static void AssertCards(StoryBundle story, params CARD[] ids)
     {

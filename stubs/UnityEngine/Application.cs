@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's API (not the engine): the data folder, and PlayerPrefs kept in a file there.
+// Stand-in for the Unity engine's API (not the engine): the writable data folder, and PlayerPrefs kept in a file there.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,8 +8,8 @@ namespace UnityEngine
 {
     public static class Application
     {
-        // Unity sets it to the player's data folder; here the program's folder, and settable.
-        public static string dataPath { get; set; } = AppContext.BaseDirectory;
+        // Unity sets it to a writable folder of the user's; here the same kind of folder, and settable.
+        public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Program");
     }
 
     public static class PlayerPrefs
@@ -24,7 +24,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = Path.Combine(Application.dataPath, FILENAME);
+                string path = Path.Combine(Application.persistentDataPath, FILENAME);
                 if (path != loadedPath)
                 {
                     loadedPath = path;
@@ -56,7 +56,7 @@ namespace UnityEngine
 
         static void Write()
         {
-            Directory.CreateDirectory(Application.dataPath);
+            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(loadedPath, JsonSerializer.Serialize(prefs));
         }
     }

@@ -402,7 +402,7 @@ public class StoryBundle : ScriptableObject
     public void Save()
     {
         // 저장하기!
-        using (StreamWriter outputStream = new StreamWriter(Path.Combine(Application.dataPath, GetFolderName(), FILENAME)))
+        using (StreamWriter outputStream = new StreamWriter(Path.Combine(Application.persistentDataPath, GetFolderName(), FILENAME)))
         {
             string jsonData = JsonUtility.ToJson(save, true);
             outputStream.Write(CryptManager.Encrypt(jsonData));
@@ -411,14 +411,14 @@ public class StoryBundle : ScriptableObject
 
     public void Load()
     {
-        string filePath = Path.Combine(Application.dataPath, GetFolderName());
+        string filePath = Path.Combine(Application.persistentDataPath, GetFolderName());
 
         if (!Directory.Exists(filePath))
         {
             Directory.CreateDirectory(filePath);
         }
 
-        string pathName = Path.Combine(Application.dataPath, GetFolderName(), FILENAME);
+        string pathName = Path.Combine(Application.persistentDataPath, GetFolderName(), FILENAME);
 
         if (!File.Exists(pathName))
         {
@@ -437,7 +437,7 @@ public class StoryBundle : ScriptableObject
 
     public void Remove()
     {
-        string pathName = Path.Combine(Application.dataPath, GetFolderName(), FILENAME);
+        string pathName = Path.Combine(Application.persistentDataPath, GetFolderName(), FILENAME);
 
         if (File.Exists(pathName))
         {
