@@ -306,7 +306,7 @@ public class StoryBundle : ScriptableObject
         {
             STORY_CATEGORY[] ids = new STORY_CATEGORY[]{ STORY_CATEGORY.INE, STORY_CATEGORY.JINGBURGER, STORY_CATEGORY.LILPA, STORY_CATEGORY.JURURU, STORY_CATEGORY.GOSEGU, STORY_CATEGORY.VIICHAN };
             Swap(ids, UnityEngine.Random.Range(400, 900));
-            STORY_CATEGORY[] memeber = new STORY_CATEGORY[] { ids[0], ids[1], ids[2] };
+            STORY_CATEGORY[] members = new STORY_CATEGORY[] { ids[0], ids[1], ids[2] };
 
             MODE[] modeList = GetModes(save.difficult);
             int modeCount  = 0;
@@ -317,7 +317,7 @@ public class StoryBundle : ScriptableObject
                 MinsuBundle[] minsuBundle = new MinsuBundle[3];
                 int j = 0;
 
-                foreach (STORY_CATEGORY member in memeber)
+                foreach (STORY_CATEGORY member in members)
                 {
                     PlayMusicBundle[] bundles = BundlePackage.allBundles.Where(b => b.info.storyCategory == member && b.IsContains(MODE.Minsu)).ToArray();
                     Swap(bundles, 50);
@@ -353,7 +353,7 @@ public class StoryBundle : ScriptableObject
             }
             else
             {
-                foreach (STORY_CATEGORY id in memeber)
+                foreach (STORY_CATEGORY id in members)
                 {
                     PlayMusicBundle[] bundles = BundlePackage.allBundles.Where(b => b.info.storyCategory == id).ToArray();
                     Swap(bundles, 100);
@@ -380,9 +380,9 @@ public class StoryBundle : ScriptableObject
                 Swap(isedol, 100);
                 save.stages[3] = new Stage(STORY_CATEGORY.ISEDOL, isedol[0]);
 
-                string[] cround = BundlePackage.allBundles.Where(b => b.info.storyCategory == STORY_CATEGORY.WAKGOOD && b.IsContains(MODE.Minsu)).Select(b => b.rootFileName).ToArray();
-                Swap(cround, 100);
-                save.stages[4] = new Stage(STORY_CATEGORY.WAKGOOD, cround[0]);
+                string[] minsus = BundlePackage.allBundles.Where(b => b.info.storyCategory == STORY_CATEGORY.WAKGOOD && b.IsContains(MODE.Minsu)).Select(b => b.rootFileName).ToArray();
+                Swap(minsus, 100);
+                save.stages[4] = new Stage(STORY_CATEGORY.WAKGOOD, minsus[0]);
             }
         }
         Save();
